@@ -269,7 +269,8 @@ namespace tests
         public void CancelarNfse()
         {
             BeltaroCancelarNfseEnvio envio = Pedido<BeltaroCancelarNfseEnvio>("cancelar.xml");
-            envio.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero = EmiteEConsulta().PadLeft(11, '0');
+            // The 15-digit form loses its first 4 characters, as in the lookup by number.
+            envio.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero = "2026" + EmiteEConsulta().PadLeft(11, '0');
             plugin.BeltaroCancelarNfse(envio, servico.Value, null, ref resposta);
             Assert.IsType<RetCancelamento>(Ler<CancelarNfseResposta>(resposta).Item);
 
