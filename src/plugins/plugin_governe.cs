@@ -475,7 +475,6 @@ namespace plugins
             destino.NotaFiscal = new NotaFiscalDTO();
 
             tcInfDeclaracaoPrestacaoServico info = orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico;
-            tcInfRps r = info.Rps;
             tcDadosServico serv = info.Servico;
             tcValoresDeclaracaoServico val = serv.Valores;
 
@@ -598,8 +597,7 @@ namespace plugins
             // When IssRetido is 1, ComplementoLote, its DadosPrestador and Endereco must be
             // present. They are dereferenced without checks, so a missing one throws out of the
             // conversion.
-            string st = orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.Servico.IssRetido.ToString();
-            if (st.Equals("1"))
+            if (serv.IssRetido == 1)
             {
                 destino.NotaFiscal.CEPPrestacaoServico = orig.ComplementoLote.DadosPrestador.Endereco.Cep;
                 destino.NotaFiscal.CidadePrestacaoServico = orig.ComplementoLote.NomeMunicipioPrestador;
