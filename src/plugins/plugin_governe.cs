@@ -574,22 +574,22 @@ namespace plugins
 
             // The reference municipality is the service municipality, replaced by the provider
             // address municipality when the batch complement gives a positive one.
-            int codmuntomador2 = serv.CodigoMunicipio;
+            int codmunreferencia = serv.CodigoMunicipio;
             if (orig.ComplementoLote != null && orig.ComplementoLote.DadosPrestador != null && orig.ComplementoLote.DadosPrestador.Endereco != null
                 && orig.ComplementoLote.DadosPrestador.Endereco.CodigoMunicipio > 0)
             {
                
-                codmuntomador2 = orig.ComplementoLote.DadosPrestador.Endereco.CodigoMunicipio;
+                codmunreferencia = orig.ComplementoLote.DadosPrestador.Endereco.CodigoMunicipio;
             }
 
             // This is set only when retention is coded and both municipalities are known. It is
             // true only when ISS is retained (1) and the customer's municipality differs from the
             // reference municipality.
-            if (serv.IssRetido > 0 && codmuntomador > 0 && codmuntomador2 > 0) destino.NotaFiscal.SubstituicaoTributaria = (serv.IssRetido == 1 && codmuntomador != codmuntomador2);
+            if (serv.IssRetido > 0 && codmuntomador > 0 && codmunreferencia > 0) destino.NotaFiscal.SubstituicaoTributaria = (serv.IssRetido == 1 && codmuntomador != codmunreferencia);
 
             // A rate is sent only for Simples Nacional providers (1) with ISS retained outside the
             // reference municipality, and only when it is positive.
-            if (serv.IssRetido == 1 && codmuntomador != codmuntomador2 && orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.OptanteSimplesNacional == 1 && serv.Valores.Aliquota > 0)
+            if (serv.IssRetido == 1 && codmuntomador != codmunreferencia && orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.OptanteSimplesNacional == 1 && serv.Valores.Aliquota > 0)
             {
                 destino.NotaFiscal.Aliquota = serv.Valores.Aliquota;
             }
